@@ -73,15 +73,11 @@ namespace PerfectedJoystick
                         UnityEngine.Vector2 target = stickMoved ? (UnityEngine.Vector2)self.transform.TransformPoint(new UnityEngine.Vector3(stick.x, stick.y)) : UnityEngine.Vector2.Lerp(rb.position, self.tip.position, 0.5f);
                         rb.MovePosition(target);
                     });
+                    Instance.Logger.LogDebug("Injected IL without error");
                 }
                 catch (Exception ex)
                 {
                     Instance.Logger.LogError($"Error occurred in IL injection: {ex}");
-                }
-                finally
-                {
-                    // Logs even after a caught exception, since finally always runs.
-                    Instance.Logger.LogDebug("Injected IL without error");
                 }
             }
             else
